@@ -106,6 +106,30 @@ namespace IO.FotoapparatLib.FaceDetectorLib.Processors
 				// chained.
 				return Java.Lang.Object.GetObject<Builder> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
 			}
+
+			WeakReference weak_implementor_Listener;
+
+			FaceDetectorProcessor.IOnFacesDetectedListenerImplementor __CreateIOnFacesDetectedListenerImplementor ()
+			{
+				return new FaceDetectorProcessor.IOnFacesDetectedListenerImplementor (this);
+			}
+
+			public event EventHandler<FaceDetectorProcessor.FacesDetectedEventArgs> FacesDetected {
+				add {
+					global::Java.Interop.EventHelper.AddEventHandler<FaceDetectorProcessor.IOnFacesDetectedListener, FaceDetectorProcessor.IOnFacesDetectedListenerImplementor> (
+							ref weak_implementor_Listener,
+							__CreateIOnFacesDetectedListenerImplementor,
+							__v => Listener (__v),
+							__h => __h.Handler += value);
+				}
+				remove {
+					global::Java.Interop.EventHelper.RemoveEventHandler<FaceDetectorProcessor.IOnFacesDetectedListener, FaceDetectorProcessor.IOnFacesDetectedListenerImplementor> (
+							ref weak_implementor_Listener,
+							FaceDetectorProcessor.IOnFacesDetectedListenerImplementor.__IsEmpty,
+							__v => Listener (null),
+							__h => __h.Handler -= value);
+				}
+			}
 		}
 	}
 }

@@ -88,4 +88,32 @@ namespace Java.Interop
 			public JniObjectReference GetObjectValue (string encodedMember) => new (JNIEnv.NewRef (members.JavaClass.GetField (encodedMember [..encodedMember.IndexOf ('.')]).GetValue (null)));
 		}
 	}
+
+	// Joins a listener event to the Java listener: one implementor, handed to Java with the first
+	// handler and taken back when its last handler goes.
+	public static class EventHelper
+	{
+		public static void AddEventHandler<TInterface, TImplementor> (ref WeakReference implementor, Func<TImplementor> creator, Action<TInterface> setListener, Action<TImplementor> add)
+			where TImplementor : Java.Lang.Object, TInterface
+		{
+			if (implementor?.Target is not TImplementor target) {
+				target = creator ();
+				implementor = new WeakReference (target);
+				setListener (target);
+			}
+			add (target);
+		}
+
+		public static void RemoveEventHandler<TInterface, TImplementor> (ref WeakReference implementor, Func<TImplementor, bool> empty, Action<TInterface> unsetListener, Action<TImplementor> remove)
+			where TImplementor : Java.Lang.Object, TInterface
+		{
+			if (implementor?.Target is not TImplementor target)
+				return;
+			remove (target);
+			if (empty (target)) {
+				unsetListener (target);
+				implementor = null;
+			}
+		}
+	}
 }

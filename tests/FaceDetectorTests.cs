@@ -82,4 +82,19 @@ public class FaceDetectorTests
 		foreach (var listener in new [] { null, new FaceDetectorProcessor.FacesDetectedListener (null) })
 			Assert.Null (Record.Exception (() => FaceDetectorProcessor.With (new Context ()).Listener (listener).Build ().Process (frame)));
 	}
+
+	[Fact]
+	public void FacesDetectedEventGivesTheFacesWithTheBuilderAsSender ()
+	{
+		var builder = FaceDetectorProcessor.With (new Context ());
+		var events = new List<(object sender, IList<Rectangle> faces)> ();
+		builder.FacesDetected += (sender, e) => events.Add ((sender, e.Faces));
+		var processor = builder.Build ();
+		processor.Process (Program.ToFrame (Photos + "messi5.jpg"));
+		processor.Process (Program.ToFrame (Photos + "building.jpg"));
+		Assert.Equal (2, events.Count);
+		Assert.All (events, e => Assert.Same (builder, e.sender));
+		Assert.Contains (events [0].faces, IsTheFace);
+		Assert.Empty (events [1].faces);
+	}
 }

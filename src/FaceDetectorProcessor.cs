@@ -81,7 +81,7 @@ namespace IO.FotoapparatLib.FaceDetectorLib.Processors
 			const string __id = "processFrame.(Lio/fotoapparat/preview/Frame;)V";
 			JniArgumentValue* __args = stackalloc JniArgumentValue [1];
 			// A null frame is passed to Java as a null reference rather than throwing here.
-			__args [0] = new JniArgumentValue ((frame == null) ? IntPtr.Zero : ((Object) frame).Handle);
+			__args [0] = new JniArgumentValue ((frame == null) ? IntPtr.Zero : frame.Handle);
 			_members.InstanceMethods.InvokeVirtualVoidMethod (__id, this, __args);
 		}
 
@@ -90,7 +90,7 @@ namespace IO.FotoapparatLib.FaceDetectorLib.Processors
 		{
 			const string __id = "with.(Landroid/content/Context;)Lio/fotoapparat/facedetector/processor/FaceDetectorProcessor$Builder;";
 			JniArgumentValue* __args = stackalloc JniArgumentValue [1];
-			__args [0] = new JniArgumentValue ((context == null) ? IntPtr.Zero : ((Object) context).Handle);
+			__args [0] = new JniArgumentValue ((context == null) ? IntPtr.Zero : context.Handle);
 			var __rm = _members.StaticMethods.InvokeObjectMethod (__id, __args);
 			// The static call returns a local reference, which the wrapper takes over so it is
 			// released with the peer.
